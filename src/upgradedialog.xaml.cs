@@ -122,7 +122,7 @@ namespace Reiboot
             left.KeyFrames.Add(frame);
             m_storyboardShow.Children.Add(left);
             Storyboard.SetTarget(left, this);
-            Storyboard.SetTargetProperty(left, new PropertyPath("(Canvas.Left)"));
+            Storyboard.SetTargetProperty(left, new PropertyPath(Window.LeftProperty));
 
 
             m_storyboardHide = new Storyboard();
@@ -137,7 +137,7 @@ namespace Reiboot
                 };
 
             Storyboard.SetTarget(left, this);
-            Storyboard.SetTargetProperty(left, new PropertyPath("(Canvas.Left)"));
+            Storyboard.SetTargetProperty(left, new PropertyPath(Window.LeftProperty));
         }
 
         private void timer_Tick(object sender, EventArgs e)
