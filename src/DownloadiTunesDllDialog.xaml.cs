@@ -209,8 +209,7 @@ namespace Reiboot
                 try
                 {
                     System.Reflection.Assembly.GetEntryAssembly();
-                    string path = Directory.GetCurrentDirectory();
-                    System.Diagnostics.Process.Start(path+"\\Reiboot.exe");
+                    System.Diagnostics.Process.Start(AppDomain.CurrentDomain.BaseDirectory + "Reiboot.exe");
                     App.Current.Shutdown();
                 }
                 catch (Exception restartErr)
