@@ -20,7 +20,7 @@ namespace Reiboot
             string appLanguage = "";
             if (key != null)
             {
-                appLanguage = key.GetValue("AppLanguage").ToString();
+                appLanguage = key.GetValue("AppLanguage", "").ToString();
                 key.Close();
             }
 

@@ -133,36 +133,50 @@ namespace Reiboot
             var m_webRequest = (HttpWebRequest)WebRequest.Create(uri);
             m_webRequest.BeginGetResponse(ar =>
             {
-                using (var response = m_webRequest.EndGetResponse(ar))
+                try
                 {
-                    m_totalBytes = response.ContentLength;
-                    using (var fs = new FileStream(filePath, FileMode.OpenOrCreate))
-                    using (var s = response.GetResponseStream())
+                    using (var response = m_webRequest.EndGetResponse(ar))
                     {
-                        while (m_isDownloading)
+                        m_totalBytes = response.ContentLength;
+                        using (var fs = new FileStream(filePath, FileMode.OpenOrCreate))
+                        using (var s = response.GetResponseStream())
                         {
-                            var buffer = new byte[1024 * 100];
-                            var readBytes = s.Read(buffer, 0, buffer.Length);
-                            if (readBytes > 0)
+                            while (m_isDownloading)
                             {
-                                fs.Write(buffer, 0, readBytes);
-                                m_downloadBytes += readBytes;
-                            }
-                            if (m_downloadBytes == m_totalBytes)
-                            {
-                                DownloadCompleted();
-                                this.Dispatcher.BeginInvoke(new Action(() =>
+                                var buffer = new byte[1024 * 100];
+                                var readBytes = s.Read(buffer, 0, buffer.Length);
+                                if (readBytes > 0)
                                 {
-                                    m_progerssBar.SetProgressValue(100);
-                                    if (m_isCompleted)
+                                    fs.Write(buffer, 0, readBytes);
+                                    m_downloadBytes += readBytes;
+                                }
+                                else if (m_totalBytes > 0)
+                                {
+                                    throw new EndOfStreamException();
+                                }
+                                if (m_downloadBytes == m_totalBytes || readBytes == 0)
+                                {
+                                    DownloadCompleted();
+                                    this.Dispatcher.BeginInvoke(new Action(() =>
                                     {
-                                        m_btnReboot.Visibility = System.Windows.Visibility.Visible;
-                                    }
-                                }));
-                                break;
+                                        m_progerssBar.SetProgressValue(100);
+                                        if (m_isCompleted)
+                                        {
+                                            m_btnReboot.Visibility = System.Windows.Visibility.Visible;
+                                        }
+                                    }));
+                                    break;
+                                }
                             }
                         }
                     }
+                }
+                catch (Exception downloadErr)
+                {
+                    m_isDownloading = false;
+                    m_timer.Stop();
+                    File.Delete(filePath);
+                    this.Dispatcher.BeginInvoke(new Action(() => MessageBox.Show(downloadErr.Message)));
                 }
             }, null);
         }
@@ -206,6 +220,7 @@ namespace Reiboot
             m_tbDownloadInfo.Text = restartInfo;
             if (seconds <= 0)
             {
+                _restartTimer.Stop();
                 try
                 {
                     System.Reflection.Assembly.GetEntryAssembly();

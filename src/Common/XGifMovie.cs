@@ -41,6 +41,11 @@ namespace Reiboot.Common
             String filePath = basePath + e.NewValue.ToString();
             filePath.Replace("\\","/");
 
+            if (gifMoive._bitmap != null)
+            {
+                ImageAnimator.StopAnimate(gifMoive._bitmap, gifMoive.OnFrameChanged);
+                gifMoive._bitmap.Dispose();
+            }
             gifMoive._bitmap = (Bitmap)System.Drawing.Image.FromFile(filePath);
 
           
