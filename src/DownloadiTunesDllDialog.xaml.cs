@@ -159,7 +159,7 @@ namespace Reiboot
                                     DownloadCompleted();
                                     this.Dispatcher.BeginInvoke(new Action(() =>
                                     {
-                                        m_progerssBar.SetProgressValue(100);
+                                        m_progressBar.SetProgressValue(100);
                                         if (m_isCompleted)
                                         {
                                             m_btnReboot.Visibility = System.Windows.Visibility.Visible;
@@ -208,7 +208,7 @@ namespace Reiboot
         void updateDownloadData(object sender, EventArgs e)
         {
             double progressBarValue = m_downloadBytes * 100.0 / m_totalBytes;
-            m_progerssBar.SetProgressValue(progressBarValue);
+            m_progressBar.SetProgressValue(progressBarValue);
         }
 
         void RestartApp(object sender,EventArgs e)
