@@ -32,15 +32,15 @@ namespace Reiboot.Common
             get { return (string)GetValue(BottomImageProperty); }
             set { SetValue(BottomImageProperty, value); }
         }
-        public static readonly DependencyProperty PercentageVisibilityeProperty =
+        public static readonly DependencyProperty PercentageVisibilityProperty =
       DependencyProperty.Register(
           "PercentageVisibility",
           typeof(Visibility),
           typeof(ImageProgressBar),new PropertyMetadata(new PropertyChangedCallback(PercentageVisibilityChanged)));
         public Visibility PercentageVisibility
         {
-            get { return (Visibility)GetValue(PercentageVisibilityeProperty); }
-            set { SetValue(PercentageVisibilityeProperty, value); }
+            get { return (Visibility)GetValue(PercentageVisibilityProperty); }
+            set { SetValue(PercentageVisibilityProperty, value); }
         }
 
         public int CornerRadius
