@@ -33,7 +33,7 @@ namespace Reiboot.Common
 
         static void PathChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            XGifMovie gifMoive = (XGifMovie)d;
+            XGifMovie gifMovie = (XGifMovie)d;
 
             // The path value is taken relative to the application folder, so it must be non-null
             // and have no leading separator.
@@ -41,23 +41,23 @@ namespace Reiboot.Common
             String filePath = basePath + e.NewValue.ToString();
             filePath.Replace("\\","/");
 
-            if (gifMoive._bitmap != null)
+            if (gifMovie._bitmap != null)
             {
-                ImageAnimator.StopAnimate(gifMoive._bitmap, gifMoive.OnFrameChanged);
-                gifMoive._bitmap.Dispose();
+                ImageAnimator.StopAnimate(gifMovie._bitmap, gifMovie.OnFrameChanged);
+                gifMovie._bitmap.Dispose();
             }
-            gifMoive._bitmap = (Bitmap)System.Drawing.Image.FromFile(filePath);
+            gifMovie._bitmap = (Bitmap)System.Drawing.Image.FromFile(filePath);
 
           
             // ImageAnimator raises frame changes on its own thread, so OnFrameChanged only posts
             // the work to the dispatcher.
-            ImageAnimator.Animate(gifMoive._bitmap, gifMoive.OnFrameChanged);
-            gifMoive._bitmapSource = gifMoive.GetBitmapSource();
-            gifMoive.Source = gifMoive._bitmapSource;
+            ImageAnimator.Animate(gifMovie._bitmap, gifMovie.OnFrameChanged);
+            gifMovie._bitmapSource = gifMovie.GetBitmapSource();
+            gifMovie.Source = gifMovie._bitmapSource;
            
             // The control takes the image's pixel size.
-            gifMoive.Width = gifMoive._bitmap.Width;
-            gifMoive.Height = gifMoive._bitmap.Height;
+            gifMovie.Width = gifMovie._bitmap.Width;
+            gifMovie.Height = gifMovie._bitmap.Height;
         }
       
       
