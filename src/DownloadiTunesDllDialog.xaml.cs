@@ -130,12 +130,12 @@ namespace Reiboot
                 }));
             m_isDownloading = true;
             m_timer.Start();
-            var m_webRequest = (HttpWebRequest)WebRequest.Create(uri);
-            m_webRequest.BeginGetResponse(ar =>
+            var webRequest = (HttpWebRequest)WebRequest.Create(uri);
+            webRequest.BeginGetResponse(ar =>
             {
                 try
                 {
-                    using (var response = m_webRequest.EndGetResponse(ar))
+                    using (var response = webRequest.EndGetResponse(ar))
                     {
                         m_totalBytes = response.ContentLength;
                         using (var fs = new FileStream(filePath, FileMode.OpenOrCreate))
