@@ -71,7 +71,6 @@ namespace Reiboot.Common
 
         private static void TopImageChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
-            ImageProgressBar progress = (ImageProgressBar)sender;
 
 
             String basePath = System.AppDomain.CurrentDomain.BaseDirectory;
